@@ -1,0 +1,37 @@
+using BMS.VistaIntegration.Data;
+using Mdws2ORM.Core;
+using Mdws2ORM.QuerySvcService;
+using Mdws2ORM.RpcQueries.Commands;
+using System.Collections.Generic;
+
+namespace Mdws2ORM.RpcQueries
+{
+    /// <summary>
+    /// Thin adapter that sends list and get requests to their command classes through the shared
+    /// service client.
+    /// </summary>
+    public class EntryQuery : IEntryQuery
+    {
+        private readonly QuerySvcSoap client;
+        private readonly VistASite vistaSite;
+
+        public EntryQuery(QuerySvcSoap client, VistASite vistaSite)
+        {
+            this.client = client;
+            this.vistaSite = vistaSite;
+        }
+
+        /// <summary>
+        /// The vistaSite argument is passed along, not the one stored by the constructor.
+        /// </summary>
+        public IList<Entry> List(QueryParam param, ListParam listParam, VistASite vistaSite, string iens = "")
+        {
+            return ListerCommand.Execute(client, param, listParam, vistaSite, iens);
+        }
+
+        public Entry? Get(QueryParam param, GetParam getParam, VistASite vistaSite, string iens)
+        {
+            return GetsEntryDataCommand.Execute(client, param, getParam, vistaSite, iens);
+        }
+    }
+}
