@@ -7,15 +7,11 @@ namespace Mdws2ORM
     /// Immutable set of lister arguments. Every value must be non-null, and an empty string means
     /// not set.
     /// </summary>
-    public class ListParam
+    public partial class ListParam
     {
-        public readonly string From;
         public readonly string Number;
-        public readonly string Screen;
-        public readonly string Flags;
         public readonly string Partial;
         public readonly string Identity;
-        public readonly string Index;
 
         public ListParam(string from, string number, string screen, string flags,
                         string partial, string identity, string index)

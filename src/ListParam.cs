@@ -5,16 +5,19 @@ namespace Mdws2ORM
     /// <summary>
     /// Parameters (i.e. flags) used for FileMan listing.
     /// </summary>
-    public class ListParam
+    public partial class ListParam
     {
         /// <summary>
         /// Gets FileMan Flags.
         /// </summary>
         public readonly string Flags;
         /// <summary>
-        /// Gets maximum number of hits. Default is 999.
+        /// Gets maximum number of hits. Default is 999. The other name of Number.
         /// </summary>
-        public readonly string MaximumHits;
+        public string MaximumHits
+        {
+            get { return Number; }
+        }
         /// <summary>
         /// Gets ".01" field from where file search starts.
         /// </summary>
@@ -57,17 +60,11 @@ namespace Mdws2ORM
 
             Flags = flags;
             From = from;
-            MaximumHits = maximumHits;
+            Number = maximumHits;
             Index = index;
             Screen = screen;
-        }
-
-        public override string ToString()
-        {
-            // Produces the text recorded alongside failed list calls, e.g.
-            // "Flags=IQ;From=;MaximumHits=999;Index=;Screen=;".
-            return string.Format("Flags={0};From={1};MaximumHits={2};Index={3};Screen={4};", 
-                Flags, From, MaximumHits, Index, Screen);
+            Partial = string.Empty;
+            Identity = string.Empty;
         }
     }
 }

@@ -30,6 +30,13 @@ namespace Mdws2ORM.Maps.Fields
             // Init must have run first, so that subEntityMap is set. The projection to Entity is
             // deferred until actionMap enumerates it.
             IEnumerable<V> res = query.List(subEntityMap, FetchParam, iens).Select(s => s.Entity);
+            // A sub-entity map declared with a parent links each entity to it before actionMap
+            // sees it.
+            var mapWithParent = subEntityMap as SubEntityMapWithParent<V, T>;
+            if (mapWithParent != null)
+            {
+                res = res.Select(e => { mapWithParent.SetParent(e, parent); return e; });
+            }
             actionMap(parent, res);
         }
 

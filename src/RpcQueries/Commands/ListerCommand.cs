@@ -223,8 +223,8 @@ namespace Mdws2ORM.RpcQueries.Commands
                 }
             }
 
-            // The iens here are sorted as strings, so "10" comes before "9".
-            return collection.OrderBy(a => a.Ien).ThenBy(a => a.Field).GroupBy(b => b.Ien).ToDictionary(group => group.Key, group => group.ToList());
+            // Iens are sorted as numbers, so "10" comes after "9".
+            return collection.OrderBy(a => long.Parse(a.Ien)).ThenBy(a => a.Field).GroupBy(b => b.Ien).ToDictionary(group => group.Key, group => group.ToList());
         }
 
         private static IList<Entry> ProcessLinesClinicAppointment(Dictionary<string, List<Line>> lines, QueryParam param)
@@ -243,7 +243,7 @@ namespace Mdws2ORM.RpcQueries.Commands
                 // Protect against null references by adding empty fields when the entry is missing a value.
                 if (mappedLines.Count < param.Fields.Length)
                 {
-                    mappedLines.Add(new Entry.Field(param.Fields[2], string.Empty));
+                    mappedLines.Add(new Entry.Field(param.Fields[1], string.Empty));
                 }
 
                 entries.Add(new Entry(param.File, ien, mappedLines.ToArray()));

@@ -1,0 +1,9 @@
+namespace Mdws2ORM.Maps
+{
+    /// <summary>
+    /// Marks an entity map of any entity type.
+    /// </summary>
+    public interface IEntityMap
+    {
+    }
+}

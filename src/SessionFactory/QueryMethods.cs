@@ -1,0 +1,11 @@
+namespace Mdws2ORM.SessionFactory
+{
+    /// <summary>
+    /// The ways of reading FileMan files through the query service.
+    /// </summary>
+    public enum QueryMethods
+    {
+        DDR,
+        RunRpc
+    }
+}
