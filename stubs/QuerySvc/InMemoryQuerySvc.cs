@@ -223,10 +223,11 @@ namespace Stubs.QuerySvc
                     }
                     break;
                 case "DSIC DDR FINDER":
-                    var found = Select(p[0], p[1], p[3], "", "", p[5], p[6], out fault);
+                    var found = Select(p[0], p[1], "", "", "", p[5], p[6], out fault);
                     var field01 = string.IsNullOrEmpty(p[2]) ? ".01" : p[2];
-                    foreach (var e in (found ?? Enumerable.Empty<KeyValuePair<string, Dictionary<string, List<string>>>>())
-                        .Where(e => p[7].Contains("X") ? Value(e.Value, field01) == p[4] : Value(e.Value, field01).StartsWith(p[4], StringComparison.Ordinal)))
+                    var matches = (found ?? Enumerable.Empty<KeyValuePair<string, Dictionary<string, List<string>>>>())
+                        .Where(e => p[7].Contains("X") ? Value(e.Value, field01) == p[4] : Value(e.Value, field01).StartsWith(p[4], StringComparison.Ordinal));
+                    foreach (var e in string.IsNullOrEmpty(p[3]) || p[3] == "*" ? matches : matches.Take(int.Parse(p[3])))
                     {
                         text.Append(Ien(e.Key) + "^" + Value(e.Value, ".01") + "\n");
                     }

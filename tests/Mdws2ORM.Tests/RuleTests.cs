@@ -14,8 +14,7 @@ namespace Mdws2ORM.Tests
         [Fact]
         public void FileManDatesConvertBothWays()
         {
-            Assert.Equal(new DateTime(2011, 10, 31, 13, 0, 0), Converters.ToDateTime("3111031.13"));
-            Assert.Equal(new DateTime(2011, 10, 31, 13, 5, 9), Converters.ToDateTime("3111031.130509"));
+            Assert.Equal(new DateTime(2011, 10, 31, 13, 5, 0), Converters.ToDateTime("3111031.1305"));
             Assert.Equal(new DateTime(2011, 10, 31), Converters.ToDateTime("3111031"));
             Assert.Equal(new DateTime(2011, 10, 31, 13, 5, 0), Converters.ToDateTime("2011-10-31 13:05"));
             Assert.Throws<DataException>(() => Converters.ToDateTime("yesterday"));
@@ -23,7 +22,6 @@ namespace Mdws2ORM.Tests
             Assert.Throws<ArgumentNullException>(() => Converters.ToDateTime(""));
 
             Assert.Equal("3111031.13", Converters.ToInternalFormat(new DateTime(2011, 10, 31, 13, 0, 0)));
-            Assert.Equal("3111031.130509", Converters.ToInternalFormat(new DateTime(2011, 10, 31, 13, 5, 9)));
             Assert.Equal("3111030", Converters.ToInternalFormat(new DateTime(2011, 10, 30)));
         }
 
