@@ -195,7 +195,6 @@ namespace Mdws2ORM.Tests
         public readonly InitMapMediator Mediator;
         public readonly Cache Cache = new Cache();
         public readonly EntityQuery Query;
-        public readonly QuerySvcSoap Client;
         public readonly VistASite Site = new VistASite { Name = "TEST SITE", Number = "500" };
 
         public World(ISessionFactory factory = null, string data = "data.txt", QuerySvcSoap client = null)
@@ -203,13 +202,12 @@ namespace Mdws2ORM.Tests
             // Session sets the default flags, which every param built afterwards starts from.
             var defaults = Session.Factory;
             factory = factory ?? defaults;
-            Client = client ?? Load(data);
             Repository.Maps[typeof(Person)] = Persons;
             Repository.Maps[typeof(Institution)] = new InstitutionMap();
             Repository.Maps[typeof(Child)] = new ChildMap();
             Mediator = new InitMapMediator(Repository, factory.MakeFieldsParamFactory());
             Cache.AddCacheForType(typeof(Person));
-            Query = new EntityQuery(Cache, factory.MakeEntryQuery(Client, Site), Site);
+            Query = new EntityQuery(Cache, factory.MakeEntryQuery(client ?? Load(data), Site), Site);
         }
 
         public static InMemoryQuerySvc Load(string data)
