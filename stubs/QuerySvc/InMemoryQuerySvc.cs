@@ -59,6 +59,11 @@ namespace Stubs.QuerySvc
             return iens.Substring(0, iens.IndexOf(','));
         }
 
+        private static bool StartsWith(Dictionary<string, List<string>> entry, string field, string value)
+        {
+            return Value(entry, field).StartsWith(value ?? string.Empty, StringComparison.Ordinal);
+        }
+
         private static List<string> Lines(Dictionary<string, List<string>> entry, string field)
         {
             List<string> lines;
@@ -71,17 +76,25 @@ namespace Stubs.QuerySvc
         }
 
         /// <summary>
-        /// The entries directly under iens, chosen and ordered as the lister does; null with a fault
-        /// when the request cannot be served.
+        /// The entries of a file; null with a fault when the store does not hold it.
+        /// </summary>
+        private Dictionary<string, Dictionary<string, List<string>>> Entries(string file, out FaultTO fault)
+        {
+            Dictionary<string, Dictionary<string, List<string>>> entries;
+            fault = files.TryGetValue(file, out entries) ? null : Fault("File " + file + " does not exist");
+            return entries;
+        }
+
+        /// <summary>
+        /// The entries directly under iens that match, chosen and ordered as the lister does; null
+        /// with a fault when the request cannot be served.
         /// </summary>
         private List<KeyValuePair<string, Dictionary<string, List<string>>>> Select(string file, string iens,
-            string number, string from, string part, string index, string screen, out FaultTO fault)
+            string number, string from, string index, string screen, Func<Dictionary<string, List<string>>, bool> match, out FaultTO fault)
         {
-            fault = null;
-            Dictionary<string, Dictionary<string, List<string>>> entries;
-            if (!files.TryGetValue(file, out entries))
+            var entries = Entries(file, out fault);
+            if (fault != null)
             {
-                fault = Fault("File " + file + " does not exist");
                 return null;
             }
             if (!string.IsNullOrEmpty(screen))
@@ -97,11 +110,7 @@ namespace Stubs.QuerySvc
             }
 
             var parent = string.IsNullOrEmpty(iens) ? "," : iens;
-            var selected = entries.Where(e => e.Key.Substring(e.Key.IndexOf(',')) == parent);
-            if (!string.IsNullOrEmpty(part))
-            {
-                selected = selected.Where(e => Value(e.Value, ".01").StartsWith(part, StringComparison.Ordinal));
-            }
+            var selected = entries.Where(e => e.Key.Substring(e.Key.IndexOf(',')) == parent && match(e.Value));
             if (byB)
             {
                 selected = selected.OrderBy(e => Value(e.Value, ".01"), StringComparer.Ordinal).ThenBy(e => double.Parse(Ien(e.Key)));
@@ -128,7 +137,7 @@ namespace Stubs.QuerySvc
         public TextArray ddrLister(string file, string iens, string fields, string flags, string maxrex, string from, string part, string xref, string screen, string identifier)
         {
             FaultTO fault;
-            var entries = Select(file, iens, maxrex, from, part, xref, screen, out fault);
+            var entries = Select(file, iens, maxrex, from, xref, screen, e => StartsWith(e, ".01", part), out fault);
             if (fault != null)
             {
                 return new TextArray { fault = fault };
@@ -149,10 +158,11 @@ namespace Stubs.QuerySvc
 
         public TextArray ddrGetsEntry(string file, string iens, string flds, string flags)
         {
-            Dictionary<string, Dictionary<string, List<string>>> entries;
-            if (!files.TryGetValue(file, out entries))
+            FaultTO fault;
+            var entries = Entries(file, out fault);
+            if (fault != null)
             {
-                return new TextArray { fault = Fault("File " + file + " does not exist") };
+                return new TextArray { fault = fault };
             }
             Dictionary<string, List<string>> entry;
             if (!entries.TryGetValue(iens, out entry))
@@ -187,8 +197,12 @@ namespace Stubs.QuerySvc
             switch (rpcName)
             {
                 case "DSIC DDR LISTER":
-                    var listed = Select(p[0], p[1], p[4], p[5], p[6], p[7], p[8], out fault);
-                    foreach (var e in listed ?? Enumerable.Empty<KeyValuePair<string, Dictionary<string, List<string>>>>())
+                    var listed = Select(p[0], p[1], p[4], p[5], p[7], p[8], e => StartsWith(e, ".01", p[6]), out fault);
+                    if (fault != null)
+                    {
+                        break;
+                    }
+                    foreach (var e in listed)
                     {
                         var prefix = p[0] + "^" + Ien(e.Key) + "^";
                         foreach (var field in SplitFields(p[2]))
@@ -202,13 +216,9 @@ namespace Stubs.QuerySvc
                     }
                     break;
                 case "DSIC DDR GETS ENTRY DATA":
-                    Dictionary<string, Dictionary<string, List<string>>> entries;
+                    var entries = Entries(p[0], out fault);
                     Dictionary<string, List<string>> entry;
-                    if (!files.TryGetValue(p[0], out entries))
-                    {
-                        fault = Fault("File " + p[0] + " does not exist");
-                    }
-                    else if (entries.TryGetValue(p[1], out entry))
+                    if (entries != null && entries.TryGetValue(p[1], out entry))
                     {
                         foreach (var field in SplitFields(p[2]))
                         {
@@ -223,11 +233,14 @@ namespace Stubs.QuerySvc
                     }
                     break;
                 case "DSIC DDR FINDER":
-                    var found = Select(p[0], p[1], "", "", "", p[5], p[6], out fault);
-                    var field01 = string.IsNullOrEmpty(p[2]) ? ".01" : p[2];
-                    var matches = (found ?? Enumerable.Empty<KeyValuePair<string, Dictionary<string, List<string>>>>())
-                        .Where(e => p[7].Contains("X") ? Value(e.Value, field01) == p[4] : Value(e.Value, field01).StartsWith(p[4], StringComparison.Ordinal));
-                    foreach (var e in string.IsNullOrEmpty(p[3]) || p[3] == "*" ? matches : matches.Take(int.Parse(p[3])))
+                    var lookIn = string.IsNullOrEmpty(p[2]) ? ".01" : p[2];
+                    var found = Select(p[0], p[1], p[3], "", p[5], p[6],
+                        e => p[7].Contains("X") ? Value(e, lookIn) == p[4] : StartsWith(e, lookIn, p[4]), out fault);
+                    if (fault != null)
+                    {
+                        break;
+                    }
+                    foreach (var e in found)
                     {
                         text.Append(Ien(e.Key) + "^" + Value(e.Value, ".01") + "\n");
                     }
