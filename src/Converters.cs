@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Mdws2ORM.Exceptions;
 
 namespace Mdws2ORM
@@ -66,7 +67,7 @@ namespace Mdws2ORM
                 decimal number;
                 // A numeric value is read as (year-1700)MMDD.HHmmss; anything else falls back to
                 // ordinary DateTime parsing.
-                if (Decimal.TryParse(value, out number))
+                if (Decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out number))
                 {
                     //number should be in the format: (Year-1700)mmdd.hhmmss, i.e. 1111031.130000
 
@@ -133,13 +134,16 @@ namespace Mdws2ORM
                         // FOR HOURS
                         hours = digit2;
 
-                        // An hour of 24 or more is read as midnight of the same date, not of the
-                        // next day.
-                        if (hours >= 24)
+                        // An hour of 24 or more is read as the midnight that ends the date, which
+                        // is the start of the next day.
+                        bool endOfDay = hours >= 24;
+                        if (endOfDay)
                             hours = 0;
 
                         // Now create the .net DateTime value:
                         dateTime = new DateTime(year, month, day, hours, minutes, seconds);
+                        if (endOfDay)
+                            dateTime = dateTime.AddDays(1);
                     }
                 }
                 else if (DateTime.TryParse(value, out dateTime))

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using Mdws2ORM.Core;
@@ -110,7 +111,7 @@ namespace Mdws2ORM.Maps
         {
             // Sorted by numeric value, not by text, so ".01" comes before "1" and "2" before "10".
             // A field name that is not a number throws FormatException here.
-            GetFieldsMap = input.Fields.OrderBy(s => double.Parse(s.Field)).ToArray();
+            GetFieldsMap = input.Fields.OrderBy(s => double.Parse(s.Field, CultureInfo.InvariantCulture)).ToArray();
             // Init runs here for every plain field. The List and GetForList arrays reuse these
             // same objects and do not call Init again.
             Utilities.ForEach(GetFieldsMap, s => s.Init(initMediator));
@@ -123,7 +124,7 @@ namespace Mdws2ORM.Maps
         private void InitListFields(InitMapMediator initMediator)
         {
             // List requests leave out FetchGetOnly fields.
-            ListFieldsMap = input.Fields.Where(s => s.FetchGetOnly == false).OrderBy(s => double.Parse(s.Field)).ToArray();
+            ListFieldsMap = input.Fields.Where(s => s.FetchGetOnly == false).OrderBy(s => double.Parse(s.Field, CultureInfo.InvariantCulture)).ToArray();
 
             string[] fieldList = ListFieldsMap.Select(s => s.Field).ToArray();
             string param = initMediator.MakeListFieldsParam(fieldList);
@@ -134,7 +135,7 @@ namespace Mdws2ORM.Maps
         {
             // Only FetchGetOnly fields go here, and they are requested with the Get parameter
             // format. When there are none, GetForListQueryParam stays null.
-            GetForListFieldsMap = input.Fields.Where(s => s.FetchGetOnly == true).OrderBy(s => double.Parse(s.Field)).ToArray();
+            GetForListFieldsMap = input.Fields.Where(s => s.FetchGetOnly == true).OrderBy(s => double.Parse(s.Field, CultureInfo.InvariantCulture)).ToArray();
             if(!GetForListFieldsMap.Any())
             {
                 return;
@@ -148,7 +149,7 @@ namespace Mdws2ORM.Maps
         private void InitMultipleFields(InitMapMediator initMediator)
         {
             // Init on each multiple resolves and initializes its sub-entity map.
-            MultipleFieldsMap = input.Multiples.OrderBy(s => double.Parse(s.Field)).ToArray();
+            MultipleFieldsMap = input.Multiples.OrderBy(s => double.Parse(s.Field, CultureInfo.InvariantCulture)).ToArray();
             Utilities.ForEach(MultipleFieldsMap, s => s.Init(initMediator));
         }
 

@@ -157,7 +157,7 @@ namespace Mdws2ORM.Tests
         [Fact]
         public void RoomBedAndClinicSlotListingsThroughRunRpc()
         {
-            var world = new World();
+            var world = new World(client: CallLog.Wrap(World.Load("data.txt"), out var log));
             var roomBeds = new RoomBedMap();
             roomBeds.Initialize(world.Mediator);
             var slots = new ClinicSlotMap();
@@ -173,6 +173,10 @@ namespace Mdws2ORM.Tests
             Assert.All(listed, s => Assert.StartsWith("3110", s.Time));
             Assert.Equal("0811,0911", listed[10].Slots);
             Assert.Null(listed[6].Slots);
+            // The identifier reads the slots of the clinic whose sub-file is listed.
+            var identifier = ((string[])log.LastArgs[1])[9];
+            Assert.Contains("$D(^SC(1,\"S\",Y,1))", identifier);
+            Assert.Contains("$O(^SC(1,\"S\",Y,1,I))", identifier);
         }
 
         [Fact]

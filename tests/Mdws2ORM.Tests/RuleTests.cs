@@ -16,6 +16,8 @@ namespace Mdws2ORM.Tests
         {
             Assert.Equal(new DateTime(2011, 10, 31, 13, 5, 0), Converters.ToDateTime("3111031.1305"));
             Assert.Equal(new DateTime(2011, 10, 31), Converters.ToDateTime("3111031"));
+            // Hour 24 is the midnight that ends the day.
+            Assert.Equal(new DateTime(2011, 11, 1), Converters.ToDateTime("3111031.24"));
             Assert.Equal(new DateTime(2011, 10, 31, 13, 5, 0), Converters.ToDateTime("2011-10-31 13:05"));
             Assert.Throws<DataException>(() => Converters.ToDateTime("yesterday"));
             Assert.Throws<DataException>(() => Converters.ToDateTime("3111341"));

@@ -217,12 +217,13 @@ namespace Mdws2ORM.Tests
     }
 
     /// <summary>
-    /// Wraps a client and records the calls made through it.
+    /// Wraps a client and records the calls made through it, and the last call's arguments.
     /// </summary>
     public class CallLog : DispatchProxy
     {
         public QuerySvcSoap Target;
         public readonly List<string> Calls = new List<string>();
+        public object[] LastArgs;
 
         public static QuerySvcSoap Wrap(QuerySvcSoap target, out CallLog log)
         {
@@ -235,6 +236,7 @@ namespace Mdws2ORM.Tests
         protected override object Invoke(MethodInfo targetMethod, object[] args)
         {
             Calls.Add(targetMethod.Name);
+            LastArgs = args;
             try
             {
                 return targetMethod.Invoke(Target, args);

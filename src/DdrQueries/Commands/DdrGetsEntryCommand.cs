@@ -38,8 +38,8 @@ namespace Mdws2ORM.DdrQueries.Commands
                     {
                         Tracer.TraceMessage(vistaSite.Name + " - Get Iteration " + iteration + " exception. File: " + queryParam.File);
                         Tracer.TraceException(ex);
-                        // Rethrowing with "throw ex" resets the stack trace to this line.
-                        throw ex;
+                        // Rethrown as is, so the original stack trace is kept.
+                        throw;
                     }
 
                     Thread.Sleep(5 * 1000);

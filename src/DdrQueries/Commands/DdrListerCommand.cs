@@ -69,7 +69,7 @@ namespace Mdws2ORM.DdrQueries.Commands
                     {
                         Tracer.TraceMessage(vistaSite.Name + " - List Iteration " + iteration + " exception. File: " + queryParam.File);
                         Tracer.TraceException(ex);
-                        throw ex;
+                        throw;
                     }
 
                     Thread.Sleep(5 * 1000);

@@ -41,9 +41,10 @@ namespace Mdws2ORM.RpcQueries.Commands
                 queryParam = new QueryParam(queryParam.File, queryParam.FieldParam.Replace("2;", string.Empty), queryParam.Fields);
 
                 // M code passed as the identifier: for each entry it joins the first pieces of the
-                // slot nodes into a comma-led string and writes it out as Y^2^X, so it comes back
-                // looking like field 2.
-                string logic = "S X=\"\" I $D(^SC(4,\"S\",Y,1)) S I=0 F  S I=$O(^SC(4,\"S\",Y,1,I)) Q:+I=0  S X=X_\",\"_$P(^(I,0),U) D EN^DDIOL(Y_U_2_U_X)";
+                // slot nodes of the listed clinic, whose ien the iens holds, into a comma-led string
+                // and writes it out as Y^2^X, so it comes back looking like field 2.
+                string clinic = iens.Trim(',');
+                string logic = "S X=\"\" I $D(^SC(" + clinic + ",\"S\",Y,1)) S I=0 F  S I=$O(^SC(" + clinic + ",\"S\",Y,1,I)) Q:+I=0  S X=X_\",\"_$P(^(I,0),U) D EN^DDIOL(Y_U_2_U_X)";
 
                 // The caller's identity is replaced by the logic above; every other list setting
                 // is copied unchanged.
