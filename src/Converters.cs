@@ -72,31 +72,31 @@ namespace Mdws2ORM
                     //number should be in the format: (Year-1700)mmdd.hhmmss, i.e. 1111031.130000
 
                     // converting to int eliminates the time value.  
-                    int tempNum = (int)number;
+                    int dateDigits = (int)number;
 
                     // At this point we have an interger portion of the number consisting of:
                     // YearMonthDay.  So to find the year we need to get everything to the left
                     // of MonthDay so we can get the YYY part.
                     // StringVal = "YYYMMDDHHmmss"
 
-                    int digit2 = ((int)((number - tempNum) * 1000000));
-                    // digit2 =130000 = "HHmmss"         
+                    int timeDigits = ((int)((number - dateDigits) * 1000000));
+                    // timeDigits =130000 = "HHmmss"         
 
                     // DAY part = the two rightmost digits of the 7 leftmost digits
                     // This gets the "DD" out of "YYYMMDD"
                     // FOR DAY
-                    day = tempNum % 100;
+                    day = dateDigits % 100;
 
                     // This means that there was no date part in the beginning of the string and only time found after decimal point.
                     if (day == 0)
                         day = 1;  // for whatever reason the day got a 0 so try to fix it but if not then an exception will be thrown
 
                     // Dropping the two day digits leaves YYYMM, e.g. 3111031 becomes 31110.
-                    tempNum = tempNum / 100;
+                    dateDigits = dateDigits / 100;
 
-                    // This gets the "MM" out of tempNum = "YYYMM"
+                    // This gets the "MM" out of dateDigits = "YYYMM"
                     // FOR MONTH
-                    month = tempNum % 100;
+                    month = dateDigits % 100;
 
                     // A zero month is raised to 1 in the same way as a zero day.
                     if (month == 0)
@@ -104,14 +104,14 @@ namespace Mdws2ORM
 
                     // Dropping the two month digits leaves the year offset, e.g. 31110 becomes
                     // 311, giving 2011.
-                    tempNum = tempNum / 100;
+                    dateDigits = dateDigits / 100;
 
                     // This gets the "YYY" out of "YYYMM"
                     // FOR YEAR
-                    year = tempNum + 1700;
+                    year = dateDigits + 1700;
 
                     // NO TIME PART.
-                    if (digit2 == 0)
+                    if (timeDigits == 0)
                     {
                         // With no time fraction the result is midnight of that date.
                         dateTime = new DateTime(year, month, day);
@@ -119,20 +119,20 @@ namespace Mdws2ORM
                     else // Time part was found.
                     {
                         // This gets the last 2 or 1 numbers OUT OF "130000" = "00"
-                        seconds = digit2 % 100;
+                        seconds = timeDigits % 100;
 
                         // Example: 130000 gives 0 seconds, then 1300 remains.
-                        digit2 = digit2 / 100;
+                        timeDigits = timeDigits / 100;
 
                         // Next Two or 1 digit
                         // FOR MINUTES
-                        minutes = digit2 % 100;
+                        minutes = timeDigits % 100;
 
                         // Then 13 remains, which is the hour.
-                        digit2 = digit2 / 100;
+                        timeDigits = timeDigits / 100;
 
                         // FOR HOURS
-                        hours = digit2;
+                        hours = timeDigits;
 
                         // An hour of 24 or more is read as the midnight that ends the date, which
                         // is the start of the next day.

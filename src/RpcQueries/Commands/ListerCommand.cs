@@ -67,15 +67,15 @@ namespace Mdws2ORM.RpcQueries.Commands
             // Return results for ROOM-BED file with multiple ^ delimiters.
             if (queryParam.File.Equals("405.4") && !string.IsNullOrEmpty(listParam.Identity))
             {
-                Dictionary<string, List<Line>> linesClosedDict = GetLinesRoomBed(tagged.text, queryParam.Fields);
-                return ProcessLinesRoomBed(linesClosedDict, queryParam);
+                Dictionary<string, List<Line>> linesByIen = GetLinesRoomBed(tagged.text, queryParam.Fields);
+                return ProcessLinesRoomBed(linesByIen, queryParam);
             }
 
             // Return results for ClinicAppointment file with multiple ^ delimiters.
             if (queryParam.File.Equals("44.001") && !string.IsNullOrEmpty(listParam.Identity))
             {
-                Dictionary<string, List<Line>> linesClosedDict = GetLinesClinicAppointment(tagged.text, queryParam.Fields);
-                return ProcessLinesClinicAppointment(linesClosedDict, queryParam);
+                Dictionary<string, List<Line>> linesByIen = GetLinesClinicAppointment(tagged.text, queryParam.Fields);
+                return ProcessLinesClinicAppointment(linesByIen, queryParam);
             }
 
             // General path: the lines must arrive grouped per record, in the order of
