@@ -105,8 +105,7 @@ namespace Mdws2ORM.Impl
         {
             try
             {
-                IList<Entry> entries = Query.List(entityMap.ListQueryParam, listParam, VistaSite, iens);
-                return entries;
+                return Query.List(entityMap.ListQueryParam, listParam, VistaSite, iens);
             }
             catch (MdwsException mdwsException)
             {

@@ -19,8 +19,7 @@ namespace Mdws2ORM.Maps.Fields
         /// </summary>
         public override void Map(IEntityQuery query, T entity, string value)
         {
-            var parsed = int.Parse(value);
-            MapAction(entity, parsed);
+            MapAction(entity, int.Parse(value));
         }
     }
 }
